@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace ALLATRO.SDK
+{
+    public static class SDKUtil
+    {
+        public static string GetUniqueID()
+        {
+            return SystemInfo.deviceUniqueIdentifier;
+        }
+    }
+}
