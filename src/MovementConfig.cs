@@ -1,13 +1,13 @@
 using UnityEngine;
 
 /// <summary>
-/// Creates asset instances from the editor menu; the values are properties, not fields, so Unity
-/// does not serialize them into the asset.
+/// Creates asset instances from the editor menu; the speeds are public fields, so Unity serializes
+/// them into the asset.
 /// </summary>
 [CreateAssetMenu(fileName = "MovementConfig", menuName = "GameConfiguration/PlayerMovement", order = 1)]
 public class MovementConfig : ScriptableObject
 {
-    public float SpeedMoving { get; set; }
-    public float SpeedRunning { get; set; }
+    public float SpeedMoving;
+    public float SpeedRunning;
 
 }

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -168,6 +169,14 @@ public class ScreenAndPanelTests : SceneTest
         var congra = Make<EntityCongra>();
         congra.DisablePanel();
         Assert.False(congra.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void TheMovementConfigAssetStoresBothSpeeds()
+    {
+        // The engine serializes a ScriptableObject's public fields into its asset, never its properties.
+        Assert.Equal(new[] { "SpeedMoving", "SpeedRunning" }, typeof(MovementConfig)
+            .GetFields(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly).Select(f => f.Name));
     }
 }
 

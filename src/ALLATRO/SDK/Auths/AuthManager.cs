@@ -32,11 +32,6 @@ namespace ALLATRO.SDK.Auths
         const string pathGetAccessToken = "auth/gettoken/";
         const string pathLinkIdCode = "auth/getcode/";
         const string pathLinkId = "auth/linkid/";
-        /// <summary>
-        /// Key of the latest token or link request. The callback stores it as the cached owner,
-        /// since the response does not carry it.
-        /// </summary>
-        string providerKeyTmp = String.Empty;
 
         private string secretAddressReal = "34a3380baca07f3b8790b2ea43923ac3.QHpW6l53upGNRF1JHnetNjFyi2xjR/fPrputtigJUKY=";
         private string secretAddressSandbox = "4be4a4cc407ba451f105b48c418df878.s+k6N6AAc/xyh5oEcp2UVphnqFwzZ6utfyLY48DCRQ79yQOSaHRIlTFmrw8QfMKe";
@@ -117,8 +112,6 @@ namespace ALLATRO.SDK.Auths
 
         private void GetNewAccessToken(SDKEnum.Provider provider, String providerKey, String uniqueID)
         {
-            providerKeyTmp = providerKey;
-
             try
             {
                 int os = 0;
@@ -127,14 +120,14 @@ namespace ALLATRO.SDK.Auths
             builder.Append(hostAddress);
             builder.Append(pathGetAccessToken);
             builder.Append("?provider="+((int)provider));
-            builder.Append("&providerKey="+providerKey);
+            builder.Append("&providerKey="+Uri.EscapeDataString(providerKey));
             builder.Append("&os="+os);
-            builder.Append("&deviceId="+uniqueID);
+            builder.Append("&deviceId="+Uri.EscapeDataString(uniqueID));
             Debug.Log( builder.ToString());
 
                 HTTPRequest request = new HTTPRequest(new Uri(builder.ToString()),
                     HTTPMethods.Get,
-                   GetAccessTokenCallback);
+                   (req, resp) => GetAccessTokenCallback(req, resp, providerKey));
                
                 request.AddHeader("Content-Type", "application/x-www-form-urlencoded");
                 request.AddHeader("Api-Key", apiKey);
@@ -202,7 +195,6 @@ namespace ALLATRO.SDK.Auths
 
             // A successful link overwrites the cached token and owner. A later GetAccessToken with
             // this providerKey then reuses the linked account's token.
-            providerKeyTmp = providerKey;
 
             try
             {
@@ -214,7 +206,7 @@ namespace ALLATRO.SDK.Auths
                 // body.
                 HTTPRequest request = new HTTPRequest(new Uri(this.hostAddress + pathLinkId),
                     HTTPMethods.Post,
-                    AuthLinkIdCallback);
+                    (req, resp) => AuthLinkIdCallback(req, resp, providerKey));
 
                 request.AddHeader("Content-Type", "application/x-www-form-urlencoded");
                 request.AddHeader("Api-Key", apiKey);
@@ -235,9 +227,10 @@ namespace ALLATRO.SDK.Auths
 
         /// <summary>
         /// Handles replies for GetNewAccessToken. A null response means no reply was received, so
-        /// there is no status code to report.
+        /// there is no status code to report. providerKey is the request's own key, stored as the
+        /// cached owner, since the response does not carry it.
         /// </summary>
-        private void GetAccessTokenCallback(HTTPRequest req, HTTPResponse resp)
+        private void GetAccessTokenCallback(HTTPRequest req, HTTPResponse resp, String providerKey)
         {
             if (resp == null)
             {
@@ -256,7 +249,7 @@ namespace ALLATRO.SDK.Auths
                 PlayerPrefs.SetString(TOKEN_EXPIRES, System.DateTime.Now.AddSeconds(rp.ExpTime).ToString());
                 PlayerPrefs.SetString(ACCESS_TOKEN, rp.AccessToken);
                 PlayerPrefs.SetString(USER_ID, rp.UserId.ToString());
-                PlayerPrefs.SetString(PROVIDER_KEY, providerKeyTmp);
+                PlayerPrefs.SetString(PROVIDER_KEY, providerKey);
 
                 if (getAccessTokenSuccessListener != null)
                     getAccessTokenSuccessListener.Invoke(rp.AccessToken,rp.UserId);
@@ -301,7 +294,7 @@ namespace ALLATRO.SDK.Auths
         /// Stores the token exactly as GetAccessTokenCallback does, but reports through the link
         /// listeners.
         /// </summary>
-        private void AuthLinkIdCallback(HTTPRequest req, HTTPResponse resp)
+        private void AuthLinkIdCallback(HTTPRequest req, HTTPResponse resp, String providerKey)
         {
             if (resp == null)
             {
@@ -316,7 +309,7 @@ namespace ALLATRO.SDK.Auths
                 PlayerPrefs.SetString(TOKEN_EXPIRES, System.DateTime.Now.AddSeconds(rp.ExpTime).ToString());
                 PlayerPrefs.SetString(ACCESS_TOKEN, rp.AccessToken);
                 PlayerPrefs.SetString(USER_ID, rp.UserId.ToString());
-                PlayerPrefs.SetString(PROVIDER_KEY, providerKeyTmp);
+                PlayerPrefs.SetString(PROVIDER_KEY, providerKey);
 
                 if (AuthLinkIdSuccessListener != null)
                     AuthLinkIdSuccessListener.Invoke(rp.AccessToken,rp.UserId);
