@@ -27,13 +27,9 @@ public class CheckDaily : MonoBehaviour
         DateTime datetimeOld = System.DateTime.Parse(HelperScript.GetTimeJoinGame());
         // Measured from the old day's midnight, so any time on the next calendar day counts as at
         // least one day.
-        var dateTimeOld2 = new DateTime(datetimeOld.Year, datetimeOld.Month, datetimeOld.Day, 0, 0, 0);
+        var midnightOld = new DateTime(datetimeOld.Year, datetimeOld.Month, datetimeOld.Day, 0, 0, 0);
 
-        var longOld = dateTimeNow.Ticks;
-        var longNew = dateTimeOld2.Ticks;
-        var distance = longOld - longNew;
-        TimeSpan timeSpan = new TimeSpan(distance);
-        double totalDays = timeSpan.TotalDays;
+        double totalDays = (dateTimeNow - midnightOld).TotalDays;
         // A gap of two or more days resets the streak to 1.
         if (totalDays >= 2)
         {
