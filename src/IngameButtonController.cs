@@ -19,10 +19,10 @@ public class IngameButtonController : MonoBehaviour {
 
     #region Private
     /// <summary>
-    /// True means the default layout (joystick left, run right), so the first call swaps to the
-    /// mirrored layout.
+    /// The default layout is joystick left, run right, so the first call swaps to the mirrored
+    /// layout.
     /// </summary>
-    bool isSwapControl = true;
+    bool isDefaultLayout = true;
     /// <summary>
     /// Joystick offset from the bottom-left anchor; v3NewPos mirrors x for the bottom-right anchor.
     /// </summary>
@@ -48,9 +48,9 @@ public class IngameButtonController : MonoBehaviour {
     // Mặc định OnPointerDowm ban đầu nếu phát hiện lưu data thì tắt và bật object
     public void SwapControl() {
         // Swap anchor của object điều khiển đến điểm của object default
-        if (isSwapControl) {
+        if (isDefaultLayout) {
             // Set anchor Right Down to rect joystick
-            isSwapControl = false;
+            isDefaultLayout = false;
             // Anchors and pivot all go to the bottom-right corner so offsets are measured from
             // there.
             rectTransJoyStick.anchorMax = Vector2.right;
@@ -82,7 +82,7 @@ public class IngameButtonController : MonoBehaviour {
             PlayerPrefs.SetInt("SwapControl",1);
 
         }else{  // Set anchor Left Bottom to rect joystick  
-            isSwapControl = true;
+            isDefaultLayout = true;
             rectTransJoyStick.anchorMax = Vector2.zero;
             rectTransJoyStick.anchorMin = Vector2.zero;
             rectTransJoyStick.pivot = Vector2.zero;
