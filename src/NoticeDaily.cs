@@ -21,7 +21,7 @@ public class NoticeDaily : MonoBehaviour
 
     void Start()
     {
-        btnExit.onClick.AddListener(new UnityEngine.Events.UnityAction(OnExit));
+        btnExit.onClick.AddListener(OnExit);
         // Marks a popup as open until OnExit clears the flag.
         PopupController.isShowPopup = true;
         ChangeImageItem();
